@@ -169,11 +169,11 @@ namespace AsInsWiz_CSharp
         /// True requests shutdown and false a restart, going by the parameter name. Nothing is
         /// returned, so a failed request goes unnoticed here.
         /// </summary>
-        public static void Dll_SystemPower(bool bIsShutdow)
+        public static void Dll_SystemPower(bool bIsShutdown)
         {
             try
             {
-                SystemPower(bIsShutdow);
+                SystemPower(bIsShutdown);
             }
             catch { }
         }
